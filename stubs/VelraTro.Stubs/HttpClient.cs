@@ -37,6 +37,7 @@ namespace VelraTro.Http.Client
     public class HttpApiProxy : DispatchProxy
     {
         private static readonly HttpClient Client = new();
+        private static readonly MethodInfo GetJson = typeof(HttpApiProxy).GetMethod(nameof(GetAsync), BindingFlags.NonPublic | BindingFlags.Static);
 
         internal string BaseAddress;
 
@@ -47,12 +48,13 @@ namespace VelraTro.Http.Client
             var cancellationToken = CancellationToken.None;
             foreach (var (parameter, arg) in method.GetParameters().Zip(args))
             {
-                var value = Uri.EscapeDataString(Convert.ToString(arg));
                 if (arg is CancellationToken token)
                 {
                     cancellationToken = token;
+                    continue;
                 }
-                else if (route.Contains("{" + parameter.Name + "}"))
+                var value = Uri.EscapeDataString(Convert.ToString(arg));
+                if (route.Contains("{" + parameter.Name + "}"))
                 {
                     route = route.Replace("{" + parameter.Name + "}", value);
                 }
@@ -62,8 +64,7 @@ namespace VelraTro.Http.Client
                 }
             }
             var url = BaseAddress + route + "?" + string.Join("&", query);
-            return typeof(HttpApiProxy).GetMethod(nameof(GetAsync), BindingFlags.NonPublic | BindingFlags.Static)
-                .MakeGenericMethod(method.ReturnType.GetGenericArguments()).Invoke(null, [url, cancellationToken]);
+            return GetJson.MakeGenericMethod(method.ReturnType.GetGenericArguments()).Invoke(null, [url, cancellationToken]);
         }
 
         private static async Task<T> GetAsync<T>(string url, CancellationToken cancellationToken)
